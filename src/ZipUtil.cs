@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using ICSharpCode.SharpZipLib.Zip;
+using ZipFile = ICSharpCode.SharpZipLib.Zip.ZipFile;
 
 using System.Collections.Generic;
 using System.Linq;
