@@ -12,28 +12,27 @@ namespace TaldeNia.Tests
             string.Concat(Steps.Select(step => Note(step, 4, 1, 1, fingering))) + "<backup><duration>5</duration></backup>" +
             string.Concat(Steps.Select(step => Note(step, 3, 1, 2))) + "</measure>";
 
-        static int[] Fingers(string score, bool autoGenerate)
+        static List<NoteObject> Convert(string score, bool autoGenerate)
         {
             var converter = new TELNERENMusicXmlConverter { AutoGenerateFingering = autoGenerate };
             converter.Convert(Score(score));
-            return converter.TelnerenData.notes.Select(n => n.finger).ToArray();
+            return converter.TelnerenData.notes;
         }
 
         [Fact]
         public void ScoreWithoutFingeringGetsFingers()
         {
-            Assert.Equal(new[] { 1, 2, 3, 4, 5, 5, 4, 3, 2, 1 }, Fingers(FivePerStaff(), true));
-            Assert.All(Fingers(FivePerStaff(), false), finger => Assert.Equal(0, finger));
+            Assert.Equal(new[] { 1, 2, 3, 4, 5, 5, 4, 3, 2, 1 }, Convert(FivePerStaff(), true).Select(n => n.finger));
+            Assert.All(Convert(FivePerStaff(), false), n => Assert.Equal(0, n.finger));
         }
 
         [Fact]
         public void ScoreFingeringAndArticulationsAreKept()
         {
-            var converter = new TELNERENMusicXmlConverter { AutoGenerateFingering = true };
-            converter.Convert(Score(FivePerStaff("<notations><technical><fingering>3</fingering></technical><articulations><staccato/></articulations></notations>")));
+            List<NoteObject> notes = Convert(FivePerStaff("<notations><technical><fingering>3</fingering></technical><articulations><staccato/></articulations></notations>"), true);
 
-            Assert.Equal(new[] { 3, 3, 3, 3, 3, 0, 0, 0, 0, 0 }, converter.TelnerenData.notes.Select(n => n.finger));
-            Assert.Equal("staccato", converter.TelnerenData.notes[0].accent);
+            Assert.Equal(new[] { 3, 3, 3, 3, 3, 0, 0, 0, 0, 0 }, notes.Select(n => n.finger));
+            Assert.Equal("staccato", notes[0].accent);
         }
 
         [Fact]
