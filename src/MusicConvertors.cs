@@ -170,6 +170,7 @@ namespace TaldeNia
 			int hand = (UseMidiChannelsForTracks) ? msg.MidiChannel : trackIndex;
 
 			noteObjects.Add(new NoteObject(noteIndex, noteEvents[noteIndex].deltaTime, duration, hand));             
+			noteEvents[noteIndex] = null;
 		}
 
 		int DivsToTicks(int divs)
@@ -438,7 +439,7 @@ namespace TaldeNia
 
 				// Every voice resumes the next measure from the latest point any voice reached.
 				currentMeasureTimestamp = currentVoiceTimestamp.Max();
-				if (measureNumber == "0" && measureNode.Attributes["implicit"].Value == "yes")
+				if (measureNumber == "0" && measureNode.Attributes["implicit"]?.Value == "yes")
 				{
 					// Push pickup-measures.
 					int measureDuration = (int)((beatsPerMeasure * (4f / beatType)) * 44100f);
@@ -475,7 +476,12 @@ namespace TaldeNia
 				voiceIndex = int.Parse(voiceNode.InnerText) - 1;
 			}
 
-			int staffIndex = int.Parse(noteNode.SelectSingleNode("staff").InnerText) - 1;
+			int staffIndex = 0;
+			XmlNode staffNode = noteNode.SelectSingleNode("staff");
+			if (staffNode != null)
+			{
+				staffIndex = int.Parse(staffNode.InnerText) - 1;
+			}
 
 			if (pitchNode != null)
 			{
@@ -485,6 +491,7 @@ namespace TaldeNia
 				//arpeggiate means that the chord note should be delayed.
 				bool arpeggiate = noteNode.SelectSingleNode("notations/arpeggiate") != null;
 				bool shouldAddNote = true;
+				int arpeggioOffset = 0;
 
 				if (isChord)
 				{
@@ -496,8 +503,10 @@ namespace TaldeNia
 					if (arpeggiate)
 					{
 						// Each further chord note of an arpeggio starts 100 ticks later than the
-						// one before it, by its position in the chord.
-						currentVoiceTimestamp[voiceIndex] += currentChordNoteIndex * 100;
+						// one before it, by its position in the chord; the offset is taken off the
+						// voice again after the note.
+						arpeggioOffset = currentChordNoteIndex * 100;
+						currentVoiceTimestamp[voiceIndex] += arpeggioOffset;
 					}
 				}
 				else
@@ -666,7 +675,7 @@ namespace TaldeNia
 
 
 				}
-				currentVoiceTimestamp[voiceIndex] += duration;
+				currentVoiceTimestamp[voiceIndex] += duration - arpeggioOffset;
 				previousDuration[voiceIndex] = duration;
 			}
 			else

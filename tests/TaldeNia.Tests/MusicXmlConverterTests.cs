@@ -56,6 +56,17 @@ namespace TaldeNia.Tests
         }
 
         [Fact]
+        public void SingleStaffScoreWithoutStaffElementsFromMeasureZeroConverts()
+        {
+            string path = Score("<measure number=\"0\"><attributes><divisions>1</divisions></attributes>" +
+                "<note><pitch><step>C</step><octave>4</octave></pitch><duration>1</duration></note></measure>");
+            var converter = new TELNERENMusicXmlConverter();
+            converter.Convert(path);
+
+            Assert.Equal("48@0+44100/0", Notes(converter.TelnerenData.notes));
+        }
+
+        [Fact]
         public void CompressedScoreConvertsAlike()
         {
             var converter = new TELNERENMusicXmlConverter();
