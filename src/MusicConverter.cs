@@ -59,7 +59,7 @@ namespace TaldeNia
             LoadFile(path);
 
 
-            var telneRenInfo = new TELNERENInfo
+            var telnerenInfo = new TELNERENInfo
             {
                 beatsPerMeasure = beatsPerMeasure,
                 beatType = beatType,
@@ -69,7 +69,7 @@ namespace TaldeNia
             // rather than holding copies.
             TelnerenData = new TELNERENData
             {
-                info = telneRenInfo,
+                info = telnerenInfo,
                 notes = noteObjects,
                 tempos = tempoObjects,
                 dynamics = dynamicsObjects,

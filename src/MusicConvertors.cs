@@ -136,14 +136,14 @@ namespace TaldeNia
 							TempoChangeBuilder builder = new TempoChangeBuilder(metaMsg);
 							// The result is stored as the tempo value of the TempoObject. For
 							// example 60000000 / 500000 gives 120.
-							int microsecondsPerQuarter = 60000000 / builder.Tempo;
-							tempoObjects.Add(new TempoObject(timestamp, microsecondsPerQuarter, 0));
+							int quarterNotesPerMinute = 60000000 / builder.Tempo;
+							tempoObjects.Add(new TempoObject(timestamp, quarterNotesPerMinute, 0));
 						}
 						else if (metaMsg.MetaType == MetaType.TimeSignature)
 						{
-							TimeSignatureBuilder csBuilder = new TimeSignatureBuilder(metaMsg);
-							beatsPerMeasure = csBuilder.Numerator;
-							beatType = csBuilder.Denominator;
+							TimeSignatureBuilder timeSignatureBuilder = new TimeSignatureBuilder(metaMsg);
+							beatsPerMeasure = timeSignatureBuilder.Numerator;
+							beatType = timeSignatureBuilder.Denominator;
 						}
 					}
 				}
@@ -202,7 +202,7 @@ namespace TaldeNia
 		protected override List<string> AllowedFileTypes => new List<string> { ".musicxml", ".xml", ".mxl" };
 
 		int divisions;
-		int quarterNotesPerBeat;
+		int quarterNotesPerMeasure;
 		float currentDynamics;
 		//This variable indicates the "current time".
 		int[] currentVoiceTimestamp;
@@ -311,7 +311,7 @@ namespace TaldeNia
 							beatType = int.Parse(timeNode.SelectSingleNode("beat-type").InnerText);
 							// Quarter notes per measure: 6/8 gives 6*0.5 = 3 and 3/4 gives 3. The
 							// int cast truncates fractional results.
-							quarterNotesPerBeat = (int)(beatsPerMeasure * (4f / beatType));
+							quarterNotesPerMeasure = (int)(beatsPerMeasure * (4f / beatType));
 						}
 					}
 					else if (child.Name == "direction")
@@ -353,7 +353,7 @@ namespace TaldeNia
 							{
 								float measureTempo = float.Parse(tempoAttribute.Value, CultureInfo.InvariantCulture);
 								//We need to convert this to a tempo of one quarter note
-								bpm = measureTempo / quarterNotesPerBeat;
+								bpm = measureTempo / quarterNotesPerMeasure;
 								int deltaTime = currentVoiceTimestamp[voiceIndex];
 								TempoObject tempo = new TempoObject(deltaTime, measureTempo, bpm);
 								// A tempo at time 0 replaces the 120 bpm default instead of adding
