@@ -2,11 +2,8 @@ using System;
 using System.Xml;
 using System.Collections.Generic;
 using System.Linq;
-using System.Xml.Serialization;
 using Sanford.Multimedia.Midi;
 using System.Globalization;
-using ICSharpCode.SharpZipLib.Zip;
-using System.Security.Cryptography;
 
 namespace TaldeNia
 {
@@ -153,7 +150,7 @@ namespace TaldeNia
 
 			if (trackIndex != 2)
 			{
-				Result.Warnings.Add($"Unexpected number of MIDI tracks: " + trackIndex + " (expected 2).");
+				Result.Warnings.Add("Unexpected number of MIDI tracks: " + trackIndex + " (expected 2).");
 			}
 		}
 
@@ -221,7 +218,6 @@ namespace TaldeNia
 		int currentChordNoteIndex;
 		int[] previousChordFingers;
 		bool containsFingering;
-		string _measureNumber;
 
 		List<char> noteSteps = new List<char> 
 		{
@@ -276,7 +272,6 @@ namespace TaldeNia
 			foreach (XmlNode measureNode in measures)
 			{
 				string measureNumber = measureNode.Attributes["number"]?.Value;
-				_measureNumber = measureNumber;
 				if (measureNumber == null)
 				{
 					throw new MusicXmlFormatException("Missing measure number attribute");
@@ -442,7 +437,7 @@ namespace TaldeNia
 				if (measureNumber == "0" && measureNode.Attributes["implicit"]?.Value == "yes")
 				{
 					// Push pickup-measures.
-					int measureDuration = (int)((beatsPerMeasure * (4f / beatType)) * 44100f);
+					int measureDuration = (int)((beatsPerMeasure * (4f / beatType)) * SampleRate);
 					foreach (NoteObject noteObject in noteObjects)
 					{
 						// Every note read so far is shifted so that the pickup ends at the first
@@ -654,8 +649,7 @@ namespace TaldeNia
 				XmlNode articulationNode = noteNode.SelectSingleNode("notations/articulations");
 				if (articulationNode != null)
 				{
-					string accent = articulationNode.FirstChild.Name;
-					noteObject.accent = accent;
+					noteObject.accent = articulationNode.FirstChild.Name;
 				}
 				if (isChord)
 				{

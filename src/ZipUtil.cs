@@ -50,7 +50,7 @@ namespace TaldeNia
 
         }
 
-        // zips up a byte array into a byte array using DeflateStream.
+        // zips up a string into a byte array using DeflateStream.
         public static byte[] Zip(string str)
         {
             using (var srcMemStream = new MemoryStream(Encoding.UTF8.GetBytes(str)))
@@ -63,8 +63,7 @@ namespace TaldeNia
                     {
                         CopyTo(srcMemStream.Length, srcMemStream, def);
                     }
-                    var zippedBytes = destMemStream.ToArray();
-                    return zippedBytes;
+                    return destMemStream.ToArray();
                 }
             }
         }
